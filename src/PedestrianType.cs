@@ -1,0 +1,4 @@
+/// <summary>
+/// Pedestrian kinds by name.
+/// </summary>
+public enum PedestrianType { Normal, Punk, Hippie, Proper };
