@@ -23,6 +23,11 @@ public class PlayerMovement : MonoBehaviour {
 
 	}
 
+    void FixedUpdate()
+    {
+        Move(Input.GetAxis("Vertical"), Input.GetAxis("Horizontal"));
+    }
+
 	/// <summary>
 	/// Called by SendMessage from PowerupScript with 6; a second pickup starts another timer, and
 	/// the first to finish restores the normal speed.
