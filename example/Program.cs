@@ -149,11 +149,12 @@ public static class Game
             return $"scene={Engine.scene} text={Engine.objects[0].GetComponent<Text>().text}";
         var icon = hud.powerupIcon;
         var shield = health.ShieldSprite;
+        var shots = Shots();
         string Shown(params GameObject[] all) => string.Join(",", all.Where(o => o.activeSelf).Select(o => o.name));
         return $"t={Engine.time:0.00} pos={(Vector2)player.transform.position} vel={player.GetComponent<Rigidbody2D>().velocity} " +
             $"offset={movement.GetCameraOffset():0.00} cam={camera.transform.position.x:0.00} score={hud.scoreText.text} " +
             $"icon={(icon.enabled ? icon.sprite.name : "none")} gun={Shown(switcher.guns)} ammo={shooting.secondaryAmmo} " +
-            $"shots={Shots().Length} gold={Shots().Count(s => s.GetComponent<SpriteRenderer>().sprite == gold)} " +
+            $"shots={shots.Length} gold={shots.Count(s => s.GetComponent<SpriteRenderer>().sprite == gold)} " +
             $"look={player.GetComponent<SpriteRenderer>().sprite.name} shield={(shield.gameObject.activeSelf ? shield.sprite.name : "off")} " +
             $"fx={Shown(movement.speedUpFX, slowMoEffect)} timeScale={Time.timeScale}";
     }
