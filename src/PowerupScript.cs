@@ -1,10 +1,10 @@
 using UnityEngine;
 
 public class PowerupScript : MonoBehaviour {
-	public ///<summary>
+	///<summary>
 	/// Represents the type of powerup. 
 	/// </summary>
-    enum powerupType{ none, shield, speedUp, minigun, burst, goldenGun, slowMo};
+    public enum powerupType{ none, shield, speedUp, minigun, burst, goldenGun, slowMo};
     ///<summary>
 	/// Type of powerup
 	/// </summary>
