@@ -30,7 +30,7 @@ public class PlayerShooting : MonoBehaviour {
 	float secondaryTimer;
 	public int? secondaryAmmo;
     PowerupScript.powerupType secondaryType;
-    Dictionary<PowerupScript.powerupType, string> dic;
+    Dictionary<PowerupScript.powerupType, string> gunNames;
 
     // prefabs
 	public GameObject projectilePrefab;
@@ -46,10 +46,10 @@ public class PlayerShooting : MonoBehaviour {
     void Start()
     {
         primaryTimer = primaryFireRate;
-        dic = new Dictionary<PowerupScript.powerupType, string>();
-        dic.Add(PowerupScript.powerupType.burst, "burst");
-        dic.Add(PowerupScript.powerupType.goldenGun, "golden");
-        dic.Add(PowerupScript.powerupType.minigun, "minigun");
+        gunNames = new Dictionary<PowerupScript.powerupType, string>();
+        gunNames.Add(PowerupScript.powerupType.burst, "burst");
+        gunNames.Add(PowerupScript.powerupType.goldenGun, "golden");
+        gunNames.Add(PowerupScript.powerupType.minigun, "minigun");
 		secondaryAmmo = 0;
 
     }
@@ -146,7 +146,7 @@ public class PlayerShooting : MonoBehaviour {
     }
 
     /// <summary>
-    /// Ammo values: burst 12 shots of 24 projectiles, minigun 250, golden gun 10. The dic keys are
+    /// Ammo values: burst 12 shots of 24 projectiles, minigun 250, golden gun 10. The gunNames values are
     /// the gun names GunSwitcher receives, so any new gun type needs an entry there.
     /// </summary>
     public void getPowerUp(PowerupScript.powerupType type)
@@ -161,7 +161,7 @@ public class PlayerShooting : MonoBehaviour {
                 secondaryFireRate = 1;
                 secondaryProjectileVelocity = 35;
                 isDragon = false;
-                GetComponentInChildren<GunSwitcher>().SwitchGun(dic[secondaryType]);
+                GetComponentInChildren<GunSwitcher>().SwitchGun(gunNames[secondaryType]);
                 break;
             case PowerupScript.powerupType.minigun:
                 secondaryAmmo = 250;
@@ -170,7 +170,7 @@ public class PlayerShooting : MonoBehaviour {
                 secondaryFireRate = 0.01f;
                 secondaryProjectileVelocity = 15;
                 isDragon = false;
-                GetComponentInChildren<GunSwitcher>().SwitchGun(dic[secondaryType]);
+                GetComponentInChildren<GunSwitcher>().SwitchGun(gunNames[secondaryType]);
                 break;
             case PowerupScript.powerupType.goldenGun:
                 secondaryAmmo = 10;
@@ -179,7 +179,7 @@ public class PlayerShooting : MonoBehaviour {
                 secondaryFireRate = 0.5f;
                 secondaryProjectileVelocity = 75;
                 isDragon = true;
-                GetComponentInChildren<GunSwitcher>().SwitchGun(dic[secondaryType]);
+                GetComponentInChildren<GunSwitcher>().SwitchGun(gunNames[secondaryType]);
                 break;
             default:
                 break;
