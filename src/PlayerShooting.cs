@@ -26,7 +26,7 @@ public class PlayerShooting : MonoBehaviour {
     [HideInInspector]
 	public float secondarySpread;
     [HideInInspector]
-    public bool isDragon;
+    public bool isGold;
 	float secondaryTimer;
 	public int? secondaryAmmo;
     PowerupScript.powerupType secondaryType;
@@ -64,7 +64,7 @@ public class PlayerShooting : MonoBehaviour {
             secondaryAmmo > 0)
         {
             fire(secondaryProjectileVelocity, secondaryProjectilesPerFire, secondarySpread, 
-                 isDragon);
+                 isGold);
             secondaryAmmo--;
             secondaryTimer = 0;
 
@@ -160,7 +160,7 @@ public class PlayerShooting : MonoBehaviour {
                 secondaryProjectilesPerFire = 24;
                 secondaryFireRate = 1;
                 secondaryProjectileVelocity = 35;
-                isDragon = false;
+                isGold = false;
                 GetComponentInChildren<GunSwitcher>().SwitchGun(gunNames[secondaryType]);
                 break;
             case PowerupScript.powerupType.minigun:
@@ -169,7 +169,7 @@ public class PlayerShooting : MonoBehaviour {
                 secondaryProjectilesPerFire = 1;
                 secondaryFireRate = 0.01f;
                 secondaryProjectileVelocity = 15;
-                isDragon = false;
+                isGold = false;
                 GetComponentInChildren<GunSwitcher>().SwitchGun(gunNames[secondaryType]);
                 break;
             case PowerupScript.powerupType.goldenGun:
@@ -178,7 +178,7 @@ public class PlayerShooting : MonoBehaviour {
                 secondaryProjectilesPerFire = 1;
                 secondaryFireRate = 0.5f;
                 secondaryProjectileVelocity = 75;
-                isDragon = true;
+                isGold = true;
                 GetComponentInChildren<GunSwitcher>().SwitchGun(gunNames[secondaryType]);
                 break;
             default:
