@@ -52,13 +52,13 @@ public class PlayerMovement : MonoBehaviour {
 	/// </summary>
 	public void Move(float v, float h)
     {
-        float difference = currentCameraOffset;
+        float previousCameraOffset = currentCameraOffset;
 
         currentCameraOffset = Mathf.Clamp(currentCameraOffset - h/18f, minCameraOffset, 
                                           maxCameraOffset);
 
         transform.position = new Vector3(
-            transform.position.x - (currentCameraOffset - difference),
+            transform.position.x - (currentCameraOffset - previousCameraOffset),
             transform.position.y, transform.position.z);
 
         // Horizontal velocity is always the forward speed; v scales vertical speed.
